@@ -1,0 +1,29 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Each case runs the start as a user does and matches what it prints.
+public class ModTests
+{
+    [Theory]
+    // 1. The structure bleeds every 1200 ticks; from the corner some blood falls past the edge.
+    [InlineData("1199", "After 1199 ticks: 0 blood")]
+    [InlineData("60000 0", "After 60000 ticks: ([1-9]|[1-4][0-9]) blood")]
+    // 2. At 30000 it spawns its three creatures in the entities faction, beside the colonist's Trispike.
+    [InlineData("30000 0", @"\nTrispike \(Entities\): 2\nBulbfreak \(Entities\): 1\nBio_InfectiousBulbfreak \(Entities\): 1\n")]
+    // 3. The pawn spawner's entries in the building's faction, and its message.
+    [InlineData("60000 0", @"\nBio_InfectiousBulbfreak \(PlayerColony\): 2\nBulbfreak \(PlayerColony\): 1\n.*Message: Criaturas emergiram de pawn spawner")]
+    // 4. Reloaded at tick 29999, the spawner keeps its deadline: a lost one would fire at once.
+    [InlineData("59999 0", @"^After 59999 ticks: \d+ blood filth\n((?!PlayerColony).)*$")]
+    // 5. The infected colonist becomes a Trispike; without that kind the infection goes instead.
+    [InlineData("1 0", @"\nTrispike \(Entities\): 1\n")]
+    [InlineData("1 0 --no-anomaly", @"\nColonist \(PlayerColony\): 1\n")]
+    public void Start_prints(string args, string pattern)
+    {
+        using var start = Process.Start(new ProcessStartInfo("dotnet", "example.dll " + args) { RedirectStandardOutput = true });
+        var output = start.StandardOutput.ReadToEnd();
+        start.WaitForExit();
+        Assert.Equal(0, start.ExitCode);
+        Assert.Matches(new Regex(pattern, RegexOptions.Singleline), output);
+    }
+}
