@@ -2,20 +2,20 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Each case runs the start as a user does and matches what it prints.
 public class ModTests
 {
+    // Runs the start as a user does and matches what it prints.
     [Theory]
-    // 1. The structure bleeds every 1200 ticks; from the corner some blood falls past the edge.
+    // 1. Blood every 1200 ticks; from the corner some falls past the edge.
     [InlineData("1199", "After 1199 ticks: 0 blood")]
     [InlineData("60000 0", "After 60000 ticks: ([1-9]|[1-4][0-9]) blood")]
-    // 2. At 30000 it spawns its three creatures in the entities faction, beside the colonist's Trispike.
+    // 2. At 30000 the structure's creatures, beside the colonist's Trispike.
     [InlineData("30000 0", @"\nTrispike \(Entities\): 2\nBulbfreak \(Entities\): 1\nBio_InfectiousBulbfreak \(Entities\): 1\n")]
-    // 3. The pawn spawner's entries in the building's faction, and its message.
+    // 3. The pawn spawner's entries in its faction, and its message.
     [InlineData("60000 0", @"\nBio_InfectiousBulbfreak \(PlayerColony\): 2\nBulbfreak \(PlayerColony\): 1\n.*Message: Criaturas emergiram de pawn spawner")]
-    // 4. Reloaded at tick 29999, the spawner keeps its deadline: a lost one would fire at once.
+    // 4. Reloaded at 29999, the spawner keeps its deadline.
     [InlineData("59999 0", @"^After 59999 ticks: \d+ blood filth\n((?!PlayerColony).)*$")]
-    // 5. The infected colonist becomes a Trispike; without that kind the infection goes instead.
+    // 5. The infected colonist becomes a Trispike, or without one keeps his place.
     [InlineData("1 0", @"\nTrispike \(Entities\): 1\n")]
     [InlineData("1 0 --no-anomaly", @"\nColonist \(PlayerColony\): 1\n")]
     public void Start_prints(string args, string pattern)
