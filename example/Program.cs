@@ -3,8 +3,9 @@ using RimWorld;
 using Verse;
 
 int ticks = args.Length > 0 ? int.Parse(args[0]) : 60000;
+float points = args.Length > 1 ? float.Parse(args[1]) : 1000;
 bool anomaly = !args.Contains("--no-anomaly");
-LoadedModManager.LoadMods(new[] { "stubs/Core", "stubs/Anomaly", "001_BuildingSpawner" }.Where(f => anomaly || f != "stubs/Anomaly").Select(f => AppContext.BaseDirectory + "../../../../" + f).ToArray());
+LoadedModManager.LoadMods(new[] { "stubs/Core", "stubs/Anomaly", "001_BuildingSpawner", "002_GoreBeastRaid" }.Where(f => anomaly || f != "stubs/Anomaly").Select(f => AppContext.BaseDirectory + "../../../../" + f).ToArray());
 Find.FactionManager = new();
 var map = Find.CurrentMap = new Map { Size = 50 };
 var colony = Find.FactionManager.AllFactions[0];
@@ -34,3 +35,9 @@ Tick(ticks - ticks / 2);
 Console.WriteLine($"After {ticks} ticks: {map.things.Count(t => t.def == ThingDefOf.Filth_Blood)} blood filth");
 foreach (var kind in map.things.OfType<Pawn>().GroupBy(p => $"{p.kindDef.defName} ({p.Faction?.def.defName})")) Console.WriteLine($"{kind.Key}: {kind.Count()}");
 Messages.Texts.ForEach(text => Console.WriteLine("Message: " + text));
+
+var raid = DefDatabase<IncidentDef>.GetNamed("FleshbeastRaid").Worker;
+var parms = new IncidentParms { target = map, points = points };
+Console.WriteLine(raid.CanFireNow(parms) ? $"Raid of {points} points: {(raid.TryExecute(parms) ? "ran" : "failed")}" : "The raid can't fire.");
+foreach (var lord in map.lords) Console.WriteLine($"A lord of {lord.ownedPawns.Count}: {string.Join(", ", lord.ownedPawns.GroupBy(p => p.kindDef.defName).Select(g => $"{g.Count()} {g.Key}"))}");
+Find.Letters.ForEach(letter => Console.WriteLine($"Letter \"{letter.label}\" at the first pawn: {letter.lookTargets.thing == map.lords[0].ownedPawns[0]}"));

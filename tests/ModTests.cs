@@ -18,6 +18,12 @@ public class ModTests
     // 5. The infected colonist becomes a Trispike, or without one keeps his place.
     [InlineData("1 0", @"\nTrispike \(Entities\): 1\n")]
     [InlineData("1 0 --no-anomaly", @"\nColonist \(PlayerColony\): 1\n")]
+    // 6. The raid under one lord, its letter at the first pawn; its budget; only with Anomaly.
+    [InlineData("1 1000", @"Raid of 1000 points: ran\nA lord of [4-6]: .*at the first pawn: True")]
+    [InlineData("1 10", "A lord of 1:")]
+    [InlineData("1 1000000", "A lord of 51:")]
+    [InlineData("1 0", "Raid of 0 points: failed\n$")]
+    [InlineData("1 1000 --no-anomaly", "The raid can't fire.")]
     public void Start_prints(string args, string pattern)
     {
         using var start = Process.Start(new ProcessStartInfo("dotnet", "example.dll " + args) { RedirectStandardOutput = true });
