@@ -1,9 +1,8 @@
-// The start: does the host's part (loading, a map, ticks, a save and reload) and prints what happened.
+// The start: plays the host and prints what happened.
 using RimWorld;
 using Verse;
 
 int ticks = args.Length > 0 ? int.Parse(args[0]) : 60000;
-float points = args.Length > 1 ? float.Parse(args[1]) : 1000;
 bool anomaly = !args.Contains("--no-anomaly");
 LoadedModManager.LoadMods(new[] { "stubs/Core", "stubs/Anomaly", "001_BuildingSpawner", "002_GoreBeastRaid" }.Where(f => anomaly || f != "stubs/Anomaly").Select(f => AppContext.BaseDirectory + "../../../../" + f).ToArray());
 Find.FactionManager = new();
@@ -16,7 +15,7 @@ colonist.health.AddHediff(DefDatabase<HediffDef>.GetNamed("OrganicInfection")).S
 Thing spawner = null;
 if (anomaly)
 {
-    // The corner: some blood falls past the edge, some creatures on the structure's own cell.
+    // The corner: blood past the edge, creatures on the structure's cell.
     GenSpawn.Spawn(ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed("InfectionStructure")), new(0, 0), map);
     spawner = GenSpawn.Spawn(ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed("PawnSpawner")), new(40, 40), map);
     spawner.Faction = colony;
@@ -37,7 +36,7 @@ foreach (var kind in map.things.OfType<Pawn>().GroupBy(p => $"{p.kindDef.defName
 Messages.Texts.ForEach(text => Console.WriteLine("Message: " + text));
 
 var raid = DefDatabase<IncidentDef>.GetNamed("FleshbeastRaid").Worker;
-var parms = new IncidentParms { target = map, points = points };
-Console.WriteLine(raid.CanFireNow(parms) ? $"Raid of {points} points: {(raid.TryExecute(parms) ? "ran" : "failed")}" : "The raid can't fire.");
-foreach (var lord in map.lords) Console.WriteLine($"A lord of {lord.ownedPawns.Count}: {string.Join(", ", lord.ownedPawns.GroupBy(p => p.kindDef.defName).Select(g => $"{g.Count()} {g.Key}"))}");
+var parms = new IncidentParms { target = map, points = args.Length > 1 ? float.Parse(args[1]) : 1000 };
+Console.WriteLine(raid.CanFireNow(parms) ? $"Raid of {parms.points} points: {(raid.TryExecute(parms) ? "ran" : "failed")}" : "The raid can't fire.");
+foreach (var lord in map.lords) Console.WriteLine($"A lord of {lord.ownedPawns.Count}: {string.Join(", ", lord.ownedPawns.CountBy(p => p.kindDef.defName).Select(c => $"{c.Value} {c.Key}"))}");
 Find.Letters.ForEach(letter => Console.WriteLine($"Letter \"{letter.label}\" at the first pawn: {letter.lookTargets.thing == map.lords[0].ownedPawns[0]}"));
