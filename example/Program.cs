@@ -12,22 +12,20 @@ var colony = Find.FactionManager.AllFactions[0];
 var colonist = PawnGenerator.GeneratePawn(PawnKindDef.Named("Colonist"), colony);
 GenSpawn.Spawn(colonist, new(25, 25), map);
 colonist.health.AddHediff(DefDatabase<HediffDef>.GetNamed("OrganicInfection")).Severity = 1;
-Thing spawner = null;
 if (anomaly)
 {
     // The corner: blood past the edge, creatures on the structure's cell.
     GenSpawn.Spawn(ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed("InfectionStructure")), new(0, 0), map);
-    spawner = GenSpawn.Spawn(ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed("PawnSpawner")), new(40, 40), map);
-    spawner.Faction = colony;
+    GenSpawn.Spawn(ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed("PawnSpawner")), new(40, 40), map).Faction = colony;
 }
 
 void Tick(int count) { for (int i = 0; i < count; i++) Find.TickManager.DoSingleTick(); }
 Tick(ticks / 2);
-if (spawner != null)
+foreach (var building in map.things.OfType<Building>().ToList())
 {
-    var saved = Scribe.Save(spawner);
-    spawner.Destroy();
-    GenSpawn.Spawn(Scribe.Load(saved), spawner.Position, map);
+    var saved = Scribe.Save(building);
+    building.Destroy();
+    GenSpawn.Spawn(Scribe.Load(saved), building.Position, map);
 }
 Tick(ticks - ticks / 2);
 

@@ -56,8 +56,4 @@ public abstract class IncidentWorker
     protected void SendStandardLetter(IncidentParms parms, LookTargets lookTargets) => Find.Letters.Add(new() { label = def.letterLabel, text = def.letterText, lookTargets = lookTargets });
 }
 
-public class LordJob_AssaultColony : Verse.AI.Group.LordJob
-{
-    public Faction assaulterFaction;
-    public LordJob_AssaultColony(Faction assaulterFaction) => this.assaulterFaction = assaulterFaction;
-}
+public class LordJob_AssaultColony : Verse.AI.Group.LordJob { public LordJob_AssaultColony(Faction assaulterFaction) { } }

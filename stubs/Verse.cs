@@ -42,6 +42,7 @@ public class Thing
     public bool Spawned => Map != null;
     public string LabelShort => def.label;
     protected virtual void Tick() { }
+    public virtual void ExposeData() => Scribe_Values.Look(ref Faction, "faction");
     internal void DoTick() => Tick();
     public void Destroy(DestroyMode mode = DestroyMode.Vanish) { Map.things.Remove(this); Map = null; }
 }
@@ -253,7 +254,7 @@ public static class Scribe
 
     static void Expose(Thing thing)
     {
-        Scribe_Values.Look(ref thing.Faction, "faction");
+        thing.ExposeData();
         (thing as ThingWithComps)?.comps.ForEach(c => c.PostExposeData());
     }
 }

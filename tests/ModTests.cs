@@ -9,7 +9,7 @@ public class ModTests
     // 1. Blood every 1200 ticks; from the corner some falls past the edge.
     [InlineData("1199", "After 1199 ticks: 0 blood")]
     [InlineData("60000 0", "After 60000 ticks: ([1-9]|[1-4][0-9]) blood")]
-    // 2. At 30000 the structure's creatures, beside the colonist's Trispike.
+    // 2. At 30000, reloaded at 15000, the structure's creatures, beside the colonist's Trispike.
     [InlineData("30000 0", @"\nTrispike \(Entities\): 2\nBulbfreak \(Entities\): 1\nBio_InfectiousBulbfreak \(Entities\): 1\n")]
     // 3. The pawn spawner's entries in its faction, and its message.
     [InlineData("60000 0", @"\nBio_InfectiousBulbfreak \(PlayerColony\): 2\nBulbfreak \(PlayerColony\): 1\n.*Message: Criaturas emergiram de pawn spawner")]

@@ -40,6 +40,13 @@ namespace BuildingSpawner
             }
         }
 
+        public override void ExposeData()
+        {
+            base.ExposeData();
+            Scribe_Values.Look(ref bloodTickCounter, "bloodTickCounter", 0);
+            Scribe_Values.Look(ref spawnTickCounter, "spawnTickCounter", 0);
+        }
+
         private void SpawnInfectionCreatures()
         {
             if (!Spawned || Map == null) return;
