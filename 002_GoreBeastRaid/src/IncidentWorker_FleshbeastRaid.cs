@@ -59,7 +59,7 @@ public class IncidentWorker_FleshbeastRaid : IncidentWorker
         if (pawns.Count == 0) return false;
 
         LordMaker.MakeNewLord(Faction.OfEntities, new LordJob_AssaultColony(Faction.OfEntities), map, pawns);
-        SendStandardLetter(parms, (LookTargets)pawns[0]);
+        SendStandardLetter(parms, pawns[0]);
         return true;
     }
 }
