@@ -51,6 +51,7 @@ public class ThingWithComps : Thing
 {
     public List<ThingComp> comps = new();
     protected override void Tick() => comps.ForEach(c => c.CompTick());
+    public override void ExposeData() { base.ExposeData(); comps.ForEach(c => c.PostExposeData()); }
 }
 
 public class Building : ThingWithComps { }
@@ -239,7 +240,7 @@ public static class Scribe
     public static Dictionary<string, object> Save(Thing thing)
     {
         (values, loading) = (new() { ["defName"] = thing.def.defName }, false);
-        Expose(thing);
+        thing.ExposeData();
         return values;
     }
 
@@ -248,14 +249,8 @@ public static class Scribe
     {
         var thing = ThingMaker.Make(DefDatabase<ThingDef>.GetNamed((string)saved["defName"]), false);
         (values, loading) = (saved, true);
-        Expose(thing);
-        return thing;
-    }
-
-    static void Expose(Thing thing)
-    {
         thing.ExposeData();
-        (thing as ThingWithComps)?.comps.ForEach(c => c.PostExposeData());
+        return thing;
     }
 }
 
